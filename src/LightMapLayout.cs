@@ -1,0 +1,82 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(GridLayoutGroup))]
+public class LightMapLayout : MonoBehaviour
+{
+    [SerializeField]
+    private float completeEffectTime = 0.5f;
+
+    private LightMap lightMap;
+    private GridLayoutGroup gridLayeroutGroup;
+
+    [SerializeField]
+    private GameObject bgGo;
+
+
+    void OnDestroy()
+    {
+        // This assumes Init has run, because lightMap would otherwise be null here.
+        lightMap.CreateLightMapEvent -= OnCreateMap;
+        lightMap.CompleteEvent -= OnComplete;
+        lightMap.DestroyAllGridsEvent -= HideBg;
+    }
+
+    public void Init(LightMap lightMap)
+    {
+        gridLayeroutGroup = GetComponent<GridLayoutGroup>();
+        this.lightMap = lightMap;
+        lightMap.CreateLightMapEvent += OnCreateMap;
+        lightMap.CompleteEvent += OnComplete;
+        lightMap.DestroyAllGridsEvent += HideBg;
+        HideBg();
+
+        // This handler is never unsubscribed in OnDestroy.
+        GameSystem.Instance.StopChallengeEvent += HideBg;
+    }
+
+    private void OnCreateMap(float gridWidth, float gridInterval, int widthNum)
+    {
+        gridLayeroutGroup.cellSize = Vector2.one * gridWidth;
+        gridLayeroutGroup.spacing = Vector2.one * gridInterval;
+        gridLayeroutGroup.constraintCount = widthNum;
+
+        ShowBg();
+    }
+
+    private void OnComplete()
+    {
+        StartCoroutine(PlayerCompleteEffectCoroutine(completeEffectTime));
+    }
+
+    IEnumerator PlayerCompleteEffectCoroutine(float time)
+    {
+        var timer = 0.0f;
+        var beginValue = gridLayeroutGroup.spacing.x;
+        // The value is an int 0, so it is promoted to float inside Lerp.
+        var endValue = 0;
+
+        while (timer < time)
+        {
+            gridLayeroutGroup.spacing = Vector2.one *
+                Mathf.Lerp(beginValue, endValue, timer / time);
+            timer += Time.deltaTime;
+
+            yield return null;
+        }
+
+        // Sets the exact end value, because the last Lerp step stops short of 1.
+        gridLayeroutGroup.spacing = Vector2.one * endValue;
+    }
+
+    private void HideBg()
+    {
+        bgGo.SetActive(false);
+    }
+    private void ShowBg()
+    {
+        bgGo.SetActive(true);
+    }
+}
