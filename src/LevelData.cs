@@ -38,7 +38,9 @@ public enum NeighborInfluenceType
     /// <summary>
     /// 按键会切换周围接壤的格子，并且临近格子会按随机方式再切换几遍
     /// </summary>
-    Random
+    Random,
+
+    No,
 }
 
 public enum LightUnlockState

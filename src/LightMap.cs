@@ -3,40 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 光的状态
-/// </summary>
-public enum GridState
-{
-    /// <summary>
-    /// 开
-    /// </summary>
-    On = 0,
-    /// <summary>
-    /// 关
-    /// </summary>
-    Off = 1
-}
-/// <summary>
-/// 光的邻居类型
-/// </summary>
-public enum NeighborType
-{
-    Up,
-    Bottom,
-    Left,
-    Right
-}
-/// <summary>
-/// 光所影响的格子的类型
-/// </summary>
-public enum NeighborInfluenceType
-{
-    Random,
-    Separated,
-    Consecutive
-}
-
-/// <summary>
 /// 光点地图（管理所有光点）
 /// </summary>
 public class LightMap : MonoBehaviour
