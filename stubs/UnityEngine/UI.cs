@@ -61,6 +61,24 @@ namespace UnityEngine.UI
         public Vector2 cellSize;
         public Vector2 spacing;
         public int constraintCount;
+
+        // Places the active children in rows of constraintCount cells, as the layout pass does at
+        // the end of a frame.
+        internal void Layout()
+        {
+            int i = 0;
+            foreach (var child in transform.children.Where(c => c.gameObject.activeSelf))
+            {
+                int column = constraintCount > 0 ? i % constraintCount : i;
+                int row = constraintCount > 0 ? i / constraintCount : 0;
+                child.position = transform.position + new Vector3(column * (cellSize.x + spacing.x), -row * (cellSize.y + spacing.y), 0f);
+                if (child is RectTransform rect)
+                {
+                    rect.sizeDelta = cellSize;
+                }
+                i++;
+            }
+        }
     }
 }
 

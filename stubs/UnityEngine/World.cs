@@ -218,6 +218,10 @@ namespace UnityEngine
                 destroys.Remove(d);
                 DestroyNow(d.obj);
             }
+            foreach (var layout in Object.FindObjectsOfType<GridLayoutGroup>())
+            {
+                layout.Layout();
+            }
         }
 
         private static bool Due(double at) => at <= time + 1e-6;
