@@ -99,12 +99,9 @@ namespace UnityEngine
             if (obj == null) return;
             var go = obj as GameObject ?? ((Component)obj).gameObject;
             var targets = obj is GameObject ? All(go).ToList() : new List<Component> { (Component)obj };
-            if (go.activeInHierarchy)
+            foreach (var mb in targets.OfType<MonoBehaviour>().Where(mb => mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy))
             {
-                foreach (var mb in targets.OfType<MonoBehaviour>().Where(mb => mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy))
-                {
-                    mb.Send("OnDisable");
-                }
+                mb.Send("OnDisable");
             }
             foreach (var mb in targets.OfType<MonoBehaviour>().Where(mb => mb.awoken))
             {
@@ -231,10 +228,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            foreach (var go in objects.Where(go => go.transform.parent == null).ToList())
-            {
-                DestroyNow(go);
-            }
+            DestroyRoots(go => true);
             routines.Clear();
             invokes.Clear();
             destroys.Clear();
@@ -242,15 +236,20 @@ namespace UnityEngine
             frame = 0;
         }
 
+        private static void DestroyRoots(Func<GameObject, bool> which)
+        {
+            foreach (var go in objects.Where(go => go.transform.parent == null && which(go)).ToList())
+            {
+                DestroyNow(go);
+            }
+        }
+
         // Destroys what the last scene made, except what DontDestroyOnLoad keeps, builds the scene
         // again and wakes it: every Awake before any Start.
         internal static void Load()
         {
             loadPending = false;
-            foreach (var go in objects.Where(go => go.transform.parent == null && !go.keptOnLoad).ToList())
-            {
-                DestroyNow(go);
-            }
+            DestroyRoots(go => !go.keptOnLoad);
             loading = true;
             try
             {
