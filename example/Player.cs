@@ -196,7 +196,7 @@ public class Player
             return;
         }
         var marker = UnityEngine.Object.FindObjectOfType<LockSign>();
-        var current = marker.GetComponentInChildren<Image>() != null && marker.transform.GetChild(0).gameObject.activeSelf
+        var current = marker.transform.GetChild(0).gameObject.activeSelf
             ? map.LightGrids.FirstOrDefault(g => ((Vector2)g.transform.position - (Vector2)marker.transform.position).magnitude < 0.01f) : null;
         output.WriteLine($"Map {map.WidthNum}x{map.HeightNum}" + (current != null ? $", marker on cell {current.Id}" : string.Empty) + ":");
         for (int row = 0; row < map.HeightNum; row++)
