@@ -179,11 +179,11 @@ public class JobTests
         level.GetLevelIndexRecord(1).SetMinTime(12);
         level.GetLevelIndexRecord(2).SetMinTime(14);
         game.OpenFirstLight();
-        Assert.Contains("openBtn [button]\n      newInfoSign [image]", game.Screen());
+        Assert.Contains("openBtn [button]\n      newInfoSign [image]\n    nameTxt \"？？？\"", game.Screen());
 
         var screen = game.Do("click openBtn", "show");
-        Assert.Contains("newInfoSign", screen);
-        Assert.DoesNotContain("nameTxt", screen);
+        Assert.Contains("openBtn [button]\n      newInfoSign [image]\n    nameTxt \"Light 1\"", screen);
+        Assert.DoesNotContain("descTxt", screen);
         Assert.Equal(1, level.HasUnlockedInfoNum);
 
         screen = game.Do("click openBtn", "show");
