@@ -23,7 +23,7 @@ public class JobTests
         level.GetLevelIndexRecord(5).SetMinTime(40);
         game.Restart();
 
-        Assert.Contains("light 1: Unlocked; shows appearance, lightEffect; picture: none", game.Screen());
+        Assert.Contains("light 1: Unlocked; shows appearance, lightEffect; picture: 05", game.Screen());
     }
 
     [Fact]
