@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -191,15 +190,9 @@ namespace UnityEngine
             foreach (var call in invokes.Where(call => Due(call.at)).ToList())
             {
                 invokes.Remove(call);
-                if (call.owner == null) continue;
-                var method = call.owner.GetType().GetMethod(call.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                try
+                if (call.owner != null)
                 {
-                    method.Invoke(call.owner, null);
-                }
-                catch (TargetInvocationException e)
-                {
-                    Debug.LogException(e.InnerException);
+                    call.owner.Send(call.method);
                 }
             }
             foreach (var r in routines.ToList())
