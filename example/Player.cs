@@ -14,6 +14,8 @@ public class Player
 {
     public const float FrameTime = 0.02f;
 
+    public const string Commands = "tap light N, tap grid N, click NAME [N], wait S, show, quit";
+
     private readonly TextWriter output;
 
     public Player(TextWriter output)
@@ -56,7 +58,7 @@ public class Player
             case null:
                 return true;
             default:
-                output.WriteLine("Unknown command or bad number: " + line + ". Commands: tap light N, tap grid N, click NAME [N], wait S, show, quit.");
+                output.WriteLine("Unknown command or bad number: " + line + ". Commands: " + Commands + ".");
                 return true;
         }
         Host.Step(FrameTime);

@@ -12,7 +12,7 @@ public static class Program
         var saveFolder = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SAVE_DIR") ?? "save";
         var player = new Player(Console.Out);
         player.Start(Path.GetFullPath(saveFolder));
-        Console.WriteLine("Commands: tap light N, tap grid N, click NAME [N], wait S, show, quit.");
+        Console.WriteLine("Commands: " + Player.Commands + ".");
         player.Show();
         string line;
         while ((line = Console.ReadLine()) != null && player.Execute(line))

@@ -127,8 +127,9 @@ public class RuleTests
 
         game.Record.GetLevelRecord(3).NormalModeCompleted();
         game.Record.GetLevelRecord(2).NormalModeCompleted();
-        Assert.Contains("light 4: CanBeUnlocked", game.Screen());
-        Assert.Contains("light 5: CannotUnlocked", game.Screen());
+        screen = game.Screen();
+        Assert.Contains("light 4: CanBeUnlocked", screen);
+        Assert.Contains("light 5: CannotUnlocked", screen);
         game.Record.GetLevelRecord(4).NormalModeCompleted();
         Assert.Contains("light 5: CanBeUnlocked", game.Screen());
     }
