@@ -26,13 +26,12 @@ public class LevelSystem : MonoBehaviour
     {
         // Loads every sprite in Sprites/Lights/<id>/<index>; one sprite per grid, in load order.
         Sprite[] onSprites = Resources.LoadAll<Sprite>("Sprites/Lights/" + levelInfo.LevelId + "/" + levelInfo.LevelIndex);
-        // A mismatch is only logged; if there are more sprites than grids, the loop below throws
-        // ArgumentOutOfRangeException.
+        // A mismatch is only logged; sprites beyond the last grid are left unused.
         if (onSprites.Length != grids.Count)
         {
             Debug.Log("关卡 " + levelInfo.LevelId + " 序号 " + levelInfo.LevelIndex + " 的图片数量为 " + onSprites.Length + ",格子数量为 " + grids.Count + "。二者不一致！");
         }
-        for (int i = 0; i < onSprites.Length; i++)
+        for (int i = 0; i < onSprites.Length && i < grids.Count; i++)
         {
             grids[i].GetComponent<ShowState>().SetOnImg(onSprites[i]);
         }
