@@ -158,8 +158,9 @@ public class SelectLevelWindow : MonoBehaviour
         // index 1.
         ChangeBtnSignPos();
 
-        // For an unplayed index 1, the start button and marker stay hidden until the player taps
-        // index 1.
+        // The start button may still be hidden from the last level opened. For an unplayed index 1,
+        // the start button and marker stay hidden until the player taps index 1.
+        startBtn.gameObject.SetActive(true);
         if (curLevelIndex == 1 && !curLevelRecord.GetLevelIndexRecord(curLevelIndex).HasRecord)
         {
             startBtn.gameObject.SetActive(false);
