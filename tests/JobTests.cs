@@ -58,6 +58,14 @@ public class JobTests
         screen = game.Do("click closeBtn", "show");
         Assert.DoesNotContain("SelectLevelWindow", screen);
         Assert.Contains("SelectLevelWindow", game.Do("tap light 1", "show"));
+
+        var played = game.Record.GetLevelRecord(3);
+        played.UnlockLight();
+        played.GetLevelIndexRecord(1).SetMinTime(12);
+        game.Restart();
+        screen = game.Do("tap light 1", "click closeBtn", "tap light 3", "show");
+        Assert.Contains("curBtnSign [image]", screen);
+        Assert.Contains("startBtn [button]", screen);
     }
 
     [Fact]
@@ -116,6 +124,18 @@ public class JobTests
         game.Do("tap grid 4");
         Assert.Equal("touchFail", audio.Played.Last().name);
         Assert.Equal(after, grids.Select(g => g.State));
+
+        // A level whose folder holds one picture more than it has cells still starts.
+        var pictures = Path.Combine(game.SaveFolder, "Resources", "Sprites", "Lights", "1", "1");
+        Directory.CreateDirectory(pictures);
+        for (int i = 0; i <= grids.Count; i++)
+        {
+            File.WriteAllBytes(Path.Combine(pictures, i.ToString("00") + ".png"), new byte[0]);
+        }
+        StandIn.Host.ResourcesPath = Path.Combine(game.SaveFolder, "Resources");
+        screen = game.Do("click btn", "click levelIndexBtn 1", "click startBtn", "show");
+        Assert.DoesNotContain("SelectLevelWindow", screen);
+        Assert.Contains("Map 3x5:", screen);
     }
 
     [Fact]
