@@ -127,12 +127,13 @@ public class LevelCompleteSign : MonoBehaviour
 
     private void SetSignAnim(int levelIndex, LevelMode mode)
     {
-        // The previous highlight is cleared first, so this component has at most one mark Selected
-        // at a time.
+        // The previous highlight and its pending PlayAnim are cleared first, so this component has
+        // at most one mark Selected at a time.
         if (curAnim != null)
         {
             curAnim.SetBool(AnimSelectedParamName, false);
             curAnim = null;
+            CancelInvoke("PlayAnim");
         }
 
         // Only the button whose index matches gets a new highlight. Every other button just ends

@@ -257,6 +257,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => World.Invoke(this, methodName, time);
 
+        public void CancelInvoke(string methodName) => World.CancelInvoke(this, methodName);
+
         // Calls a message such as Start or Update, or a method named to Invoke, in whatever class of
         // the script's line it is written; an exception is logged and the caller goes on, as in Unity.
         internal void Send(string message)

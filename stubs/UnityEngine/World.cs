@@ -161,6 +161,8 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, time + delay));
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(call => call.owner == owner && call.method == method);
+
         internal static void Step(float deltaTime)
         {
             if (loadPending)
