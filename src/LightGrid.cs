@@ -327,9 +327,9 @@ public class LightGrid : MonoBehaviour
         // Loop over i from the end down to 1.
         for (int i = currentArray.Length - 1; i > 0; i--)
         {
-            // Range(0, i) excludes i, so an element is never swapped with itself at its own
-            // position; this changes which orders can come out of the shuffle.
-            var randomIndex = UnityEngine.Random.Range(0, i);
+            // Range(0, i + 1) includes i, so an element may stay where it is and every order can
+            // come out of the shuffle.
+            var randomIndex = UnityEngine.Random.Range(0, i + 1);
             var temp = currentArray[randomIndex];
             currentArray[randomIndex] = currentArray[i];
             currentArray[i] = temp;

@@ -127,9 +127,8 @@ public class LightMap : MonoBehaviour
         offGrids = new List<LightGrid>();
 
         WidthNum = Mathf.Clamp(width, LightMap.MinWidthNum, LightMap.MaxWidthNum + 1);
-        // The tile size divides by the unclamped width, so it follows the layout width only when
-        // width is already inside the clamp range.
-        gridWidth = Width / width;
+        // The tile size divides by the clamped width, so the tiles fill the layout width.
+        gridWidth = Width / WidthNum;
         var grids = WidthNum * HeightNum;
         for (int i = 0; i < grids; i++)
         {
