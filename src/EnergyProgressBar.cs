@@ -30,6 +30,7 @@ public class EnergyProgressBar : MonoBehaviour
          this.lightMap.CreateMapCompletelyEvent -= Show;
          this.lightMap.CompleteEvent -= OnCompleted;
          this.lightMap.StopGameEvent -= Hide;
+         GameSystem.Instance.StopChallengeEvent -= Hide;
       }
    }
 
@@ -45,7 +46,6 @@ public class EnergyProgressBar : MonoBehaviour
       this.lightMap.CreateMapCompletelyEvent += Show;
       this.lightMap.CompleteEvent += OnCompleted;
       this.lightMap.StopGameEvent += Hide;
-      // This subscription is never removed in OnDestroy.
       GameSystem.Instance.StopChallengeEvent += Hide;
    }
 

@@ -22,6 +22,7 @@ public class LightMapLayout : MonoBehaviour
         lightMap.CreateLightMapEvent -= OnCreateMap;
         lightMap.CompleteEvent -= OnComplete;
         lightMap.DestroyAllGridsEvent -= HideBg;
+        GameSystem.Instance.StopChallengeEvent -= HideBg;
     }
 
     public void Init(LightMap lightMap)
@@ -33,7 +34,6 @@ public class LightMapLayout : MonoBehaviour
         lightMap.DestroyAllGridsEvent += HideBg;
         HideBg();
 
-        // This handler is never unsubscribed in OnDestroy.
         GameSystem.Instance.StopChallengeEvent += HideBg;
     }
 

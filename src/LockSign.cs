@@ -22,6 +22,7 @@ public class LockSign : MonoBehaviour
         if(GameSystem.Instance != null)
         {
             GameSystem.Instance.SetCurGridEvent -= OnSetCurGrid;
+            GameSystem.Instance.StopChallengeEvent -= OnStopChallenge;
         }
 
         if (lightMap != null)

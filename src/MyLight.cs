@@ -63,6 +63,7 @@ public class MyLight : MonoBehaviour
         if (levelRecord != null)
         {
             levelRecord.UnlockEvent -= SetUnlockAppearance;
+            levelRecord.CompleteAllChallengeEvent -= OnCompleteAllChallenge;
         }
     }
 
@@ -101,8 +102,8 @@ public class MyLight : MonoBehaviour
         else
         {
             completeChallengeEffect.SetActive(false);
-            // This listens only until the first completion and then removes itself in
-            // OnCompleteAllChallenge.
+            // This listens until the first completion, which removes it in OnCompleteAllChallenge,
+            // or until OnDestroy.
             levelRecord.CompleteAllChallengeEvent += OnCompleteAllChallenge;
         }
     }
