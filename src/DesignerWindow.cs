@@ -83,10 +83,10 @@ public class DesignerWindow : MonoBehaviour
    {
       text.text = string.Empty;
       text.gameObject.SetActive(true);
-      StartCoroutine(ShowConentCoroutine());
+      StartCoroutine(ShowContentCoroutine());
    }
 
-   private IEnumerator ShowConentCoroutine()
+   private IEnumerator ShowContentCoroutine()
    {
       // One-second pause before the first chunk.
       yield return new WaitForSeconds(1f);

@@ -5,7 +5,7 @@ public class EnergyEffect : MonoBehaviour
 {
    [SerializeField, Range(0f, 1f)]
    private float moveTimeRatio = 0.6f;
-   private float movetime;
+   private float moveTime;
    [SerializeField]
    private float flyDistance = 5f;
    private float flyTime;
@@ -16,8 +16,8 @@ public class EnergyEffect : MonoBehaviour
    {
       // With the default ratio 0.6 and a total of 1 s, the particle flies outward for 0.4 s and
       // then travels to the target for 0.6 s.
-      this.movetime = totalTime * this.moveTimeRatio;
-      this.flyTime = totalTime - this.movetime;
+      this.moveTime = totalTime * this.moveTimeRatio;
+      this.flyTime = totalTime - this.moveTime;
       gameObject.SetActive(true);
       StartCoroutine(MoveCoroutine(targetPos));
    }
@@ -46,9 +46,9 @@ public class EnergyEffect : MonoBehaviour
       beginPos = this.transform.position;
       timer = 0f;
       // A zero total time skips both loops and the particle bursts where it started.
-      while (timer < this.movetime)
+      while (timer < this.moveTime)
       {
-         this.transform.position = Vector3.Lerp(beginPos, targetPos, timer / this.movetime);
+         this.transform.position = Vector3.Lerp(beginPos, targetPos, timer / this.moveTime);
          timer += Time.deltaTime;
          yield return null;
       }

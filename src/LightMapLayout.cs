@@ -10,7 +10,7 @@ public class LightMapLayout : MonoBehaviour
     private float completeEffectTime = 0.5f;
 
     private LightMap lightMap;
-    private GridLayoutGroup gridLayeroutGroup;
+    private GridLayoutGroup gridLayoutGroup;
 
     [SerializeField]
     private GameObject bgGo;
@@ -27,7 +27,7 @@ public class LightMapLayout : MonoBehaviour
 
     public void Init(LightMap lightMap)
     {
-        gridLayeroutGroup = GetComponent<GridLayoutGroup>();
+        gridLayoutGroup = GetComponent<GridLayoutGroup>();
         this.lightMap = lightMap;
         lightMap.CreateLightMapEvent += OnCreateMap;
         lightMap.CompleteEvent += OnComplete;
@@ -39,28 +39,28 @@ public class LightMapLayout : MonoBehaviour
 
     private void OnCreateMap(float gridWidth, float gridInterval, int widthNum)
     {
-        gridLayeroutGroup.cellSize = Vector2.one * gridWidth;
-        gridLayeroutGroup.spacing = Vector2.one * gridInterval;
-        gridLayeroutGroup.constraintCount = widthNum;
+        gridLayoutGroup.cellSize = Vector2.one * gridWidth;
+        gridLayoutGroup.spacing = Vector2.one * gridInterval;
+        gridLayoutGroup.constraintCount = widthNum;
 
         ShowBg();
     }
 
     private void OnComplete()
     {
-        StartCoroutine(PlayerCompleteEffectCoroutine(completeEffectTime));
+        StartCoroutine(PlayCompleteEffectCoroutine(completeEffectTime));
     }
 
-    IEnumerator PlayerCompleteEffectCoroutine(float time)
+    IEnumerator PlayCompleteEffectCoroutine(float time)
     {
         var timer = 0.0f;
-        var beginValue = gridLayeroutGroup.spacing.x;
+        var beginValue = gridLayoutGroup.spacing.x;
         // The value is an int 0, so it is promoted to float inside Lerp.
         var endValue = 0;
 
         while (timer < time)
         {
-            gridLayeroutGroup.spacing = Vector2.one *
+            gridLayoutGroup.spacing = Vector2.one *
                 Mathf.Lerp(beginValue, endValue, timer / time);
             timer += Time.deltaTime;
 
@@ -68,7 +68,7 @@ public class LightMapLayout : MonoBehaviour
         }
 
         // Sets the exact end value, because the last Lerp step stops short of 1.
-        gridLayeroutGroup.spacing = Vector2.one * endValue;
+        gridLayoutGroup.spacing = Vector2.one * endValue;
     }
 
     private void HideBg()

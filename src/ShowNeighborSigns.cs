@@ -162,23 +162,23 @@ public class ShowNeighborSigns : MonoBehaviour
       // Only signs that were shown get the completion animation, and each needs an Animator.
       if (this.upTrans.gameObject.activeSelf)
       {
-         PlayerCompleteAnim(this.upTrans);
+         PlayCompleteAnim(this.upTrans);
       }
       if (this.bottomTrans.gameObject.activeSelf)
       {
-         PlayerCompleteAnim(this.bottomTrans);
+         PlayCompleteAnim(this.bottomTrans);
       }
       if (this.leftTrans.gameObject.activeSelf)
       {
-         PlayerCompleteAnim(this.leftTrans);
+         PlayCompleteAnim(this.leftTrans);
       }
       if (this.rightTrans.gameObject.activeSelf)
       {
-         PlayerCompleteAnim(this.rightTrans);
+         PlayCompleteAnim(this.rightTrans);
       }
    }
 
-   private void PlayerCompleteAnim(Transform trans, string animTriggerName = "Complete")
+   private void PlayCompleteAnim(Transform trans, string animTriggerName = "Complete")
    {
       trans.GetComponent<Animator>().SetTrigger(animTriggerName);
    }
