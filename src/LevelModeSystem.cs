@@ -55,16 +55,16 @@ public class LevelModeSystem : MonoBehaviour
 
         targetTimeDict = new Dictionary<int, Dictionary<int, int>>();
         targetNumDict = new Dictionary<int, Dictionary<int, int>>();
-        foreach (LevelModeIdInfo item1 in infos.Infos)
+        foreach (LevelModeIdInfo idInfo in infos.Infos)
         {
-            targetTimeDict[item1.LevelId] = new Dictionary<int, int>();
-            targetNumDict[item1.LevelId] = new Dictionary<int, int>();
+            targetTimeDict[idInfo.LevelId] = new Dictionary<int, int>();
+            targetNumDict[idInfo.LevelId] = new Dictionary<int, int>();
             // A duplicate LevelIndex within one LevelId overwrites the earlier entry instead of
             // throwing.
-            foreach (LevelModeIndexInfo item2 in item1.Infos)
+            foreach (LevelModeIndexInfo indexInfo in idInfo.Infos)
             {
-                targetTimeDict[item1.LevelId][item2.LevelIndex] = item2.Time;
-                targetNumDict[item1.LevelId][item2.LevelIndex] = item2.Num;
+                targetTimeDict[idInfo.LevelId][indexInfo.LevelIndex] = indexInfo.Time;
+                targetNumDict[idInfo.LevelId][indexInfo.LevelIndex] = indexInfo.Num;
             }
         }
     }

@@ -149,8 +149,8 @@ public class LevelResult : MonoBehaviour
         numTxt.text = num.ToString();
         timeTxt.text = TimeAndNumRecord.IntTimeToStr(time);
 
-        bool hasOpenNewTime = false;
-        bool hasOpenNewNum = false;
+        bool isNewTime = false;
+        bool isNewNum = false;
 
         LevelRecord levelRecord = gameRecord.GetLevelRecord(levelInfo.LevelId);
         // Completing index 5 marks the whole level's normal mode as completed.
@@ -162,23 +162,23 @@ public class LevelResult : MonoBehaviour
         // A first completion always counts as a new best for both time and clicks.
         if (!levelIndexRecord.HasRecord)
         {
-            hasOpenNewTime = true;
-            hasOpenNewNum = true;
+            isNewTime = true;
+            isNewNum = true;
         }
         else
         {
             // Strictly lower is needed; tying the best does not count as a new record.
             if (levelIndexRecord.MinTime > time)
             {
-                hasOpenNewTime = true;
+                isNewTime = true;
             }
             if (levelIndexRecord.MinNum > num)
             {
-                hasOpenNewNum = true;
+                isNewNum = true;
             }
         }
 
-        if (hasOpenNewTime)
+        if (isNewTime)
         {
             levelIndexRecord.SetMinTime(time);
             newTimeRecordSign.SetActive(true);
@@ -187,7 +187,7 @@ public class LevelResult : MonoBehaviour
         {
             newTimeRecordSign.SetActive(false);
         }
-        if (hasOpenNewNum)
+        if (isNewNum)
         {
             levelIndexRecord.SetMinNum(num);
             newNumRecordSign.SetActive(true);
@@ -204,7 +204,7 @@ public class LevelResult : MonoBehaviour
             levelRecord.UnLock();
         }
 
-        int coinNum = CalcCanGetCoinNum(levelInfo.LevelId, levelInfo.LevelIndex, hasOpenNewTime, hasOpenNewNum);
+        int coinNum = CalcCanGetCoinNum(levelInfo.LevelId, levelInfo.LevelIndex, isNewTime, isNewNum);
         gameRecord.AddCoin(coinNum);
         coinTxt.text = coinNum.ToString();
 

@@ -24,10 +24,10 @@ public class LightInfoSystem : MonoBehaviour
         textAsset = Resources.Load<TextAsset>("Texts/LightInfos");
 
         // Only the first entry for each LevelId is kept, and later duplicates are ignored.
-        var obj = JsonUtility.FromJson<LightInfos>(textAsset.text);
+        var lightInfos = JsonUtility.FromJson<LightInfos>(textAsset.text);
         LightInfoDicts = new Dictionary<int, string[]>();
 
-        foreach (var info in obj.Infos)
+        foreach (var info in lightInfos.Infos)
         {
             if (!LightInfoDicts.ContainsKey(info.LevelId))
             {

@@ -123,36 +123,36 @@ public class ShowNeighborSigns : MonoBehaviour
          var distance = neighborAndDistanceDict[type];
          var influenceType = neighborAndInfluenceTypeDict[type];
          var trans = GetTransByNeighborType(type);
-         var tempTxt = trans.GetComponentInChildren<UnityEngine.UI.Text>();
-         var tempImg = trans.GetComponentInChildren<UnityEngine.UI.Image>();
+         var distanceTxt = trans.GetComponentInChildren<UnityEngine.UI.Text>();
+         var iconImg = trans.GetComponentInChildren<UnityEngine.UI.Image>();
          // Distances above 1 show as a number and hide the icon; distance 1 shows only the tinted
          // icon and hides the number.
          if (distance > 1)
          {
-            tempTxt.text = distance.ToString();
-            tempTxt.fontSize = GetFontSizeByLevelIndexId(this.lightMap.CurLevelIndexId);
+            distanceTxt.text = distance.ToString();
+            distanceTxt.fontSize = GetFontSizeByLevelIndexId(this.lightMap.CurLevelIndexId);
             // Influence types other than Consecutive and No leave the colour as set in the prefab.
             if (influenceType == NeighborInfluenceType.Consecutive)
             {
-               tempTxt.color = Color.yellow;
+               distanceTxt.color = Color.yellow;
             }
             else if (influenceType == NeighborInfluenceType.No)
             {
-               tempTxt.color = Color.white;
+               distanceTxt.color = Color.white;
             }
-            tempImg.gameObject.SetActive(false);
+            iconImg.gameObject.SetActive(false);
          }
          else
          {
             if (influenceType == NeighborInfluenceType.Consecutive)
             {
-               tempImg.color = Color.yellow;
+               iconImg.color = Color.yellow;
             }
             else if (influenceType == NeighborInfluenceType.No)
             {
-               tempImg.color = Color.white;
+               iconImg.color = Color.white;
             }
-            tempTxt.gameObject.SetActive(false);
+            distanceTxt.gameObject.SetActive(false);
          }
       }
    }
