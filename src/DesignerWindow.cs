@@ -76,7 +76,7 @@ public class DesignerWindow : MonoBehaviour
    private void PlayMusic()
    {
       // The music survives scene loads and removes itself when its clip ends.
-      UnityEngine.Object.DontDestroyOnLoad(Instantiate(this.bgmTemplate).GetComponent<AudioLifeTime>().gameObject);
+      DontDestroyOnLoad(Instantiate(this.bgmTemplate).GetComponent<AudioLifeTime>().gameObject);
    }
 
    private void ShowContent()

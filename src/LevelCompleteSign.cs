@@ -140,7 +140,7 @@ public class LevelCompleteSign : MonoBehaviour
         // up cleared.
         if (levelIndex == this.levelIndex)
         {
-            switch ((mode))
+            switch (mode)
             {
                 case LevelMode.Normal:
                     curAnim = normalAnim;

@@ -105,7 +105,7 @@ public class LevelResult : MonoBehaviour
             OpenChallengeSuccessWindow(levelInfo, mode);
         }
 
-        bgGo.gameObject.SetActive(true);
+        bgGo.SetActive(true);
     }
 
     void ShowNormalResult(LevelInfo levelInfo)

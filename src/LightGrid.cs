@@ -221,9 +221,7 @@ public class LightGrid : MonoBehaviour
         // Takes between 2 and all of the remaining directions, so every tile has at least two
         // directions. A corner keeps exactly its 2 inward ones.
         list = ShuffleArray(list.ToArray()).ToList();
-        var neibors = list.Take(UnityEngine.Random.Range(2, list.Count + 1)).ToArray();
-
-        return neibors;
+        return list.Take(UnityEngine.Random.Range(2, list.Count + 1)).ToArray();
     }
 
     /// <summary>
@@ -306,9 +304,7 @@ public class LightGrid : MonoBehaviour
 
         // This may hold the same id more than once only if two directions overlap. Straight lines
         // from one tile do not overlap, so each id appears once.
-        var neighborIds = neighborIdsList.ToArray();
-
-        return neighborIds;
+        return neighborIdsList.ToArray();
     }
 
     private LightGrid[] InitNeighborGrids()

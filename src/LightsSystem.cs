@@ -100,8 +100,6 @@ public class LightsSystem : MonoBehaviour
 
     public Vector2 GetPos(float xFactor, float yFactor)
     {
-        var returnPos = Vector2.zero;
-
         xFactor = Mathf.Clamp01(xFactor);
         yFactor = Mathf.Clamp01(yFactor);
 

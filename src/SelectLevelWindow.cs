@@ -215,8 +215,7 @@ public class SelectLevelWindow : MonoBehaviour
 
     private void ShowLevelImg(int levelIndex)
     {
-        Sprite newSprite = GameSystem.Instance.LevelSystem.GetTargetLevelIndexSprite(new LevelInfo(curLevelId, levelIndex));
-        levelImg.sprite = newSprite;
+        levelImg.sprite = GameSystem.Instance.LevelSystem.GetTargetLevelIndexSprite(new LevelInfo(curLevelId, levelIndex));
 
         if (!levelImg.enabled)
         {

@@ -123,8 +123,8 @@ public class ShowNeighborSigns : MonoBehaviour
          var distance = neighborAndDistanceDict[type];
          var influenceType = neighborAndInfluenceTypeDict[type];
          var trans = GetTransByNeighborType(type);
-         var distanceTxt = trans.GetComponentInChildren<UnityEngine.UI.Text>();
-         var iconImg = trans.GetComponentInChildren<UnityEngine.UI.Image>();
+         var distanceTxt = trans.GetComponentInChildren<Text>();
+         var iconImg = trans.GetComponentInChildren<Image>();
          // Distances above 1 show as a number and hide the icon; distance 1 shows only the tinted
          // icon and hides the number.
          if (distance > 1)

@@ -156,8 +156,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
 
-        public GameObject gameObject => this;
-
         public bool activeSelf => activeSelfValue;
 
         public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
