@@ -154,7 +154,7 @@ public class LevelResult : MonoBehaviour
 
         LevelRecord levelRecord = gameRecord.GetLevelRecord(levelInfo.LevelId);
         // Completing index 5 marks the whole level's normal mode as completed.
-        if (levelInfo.LevelIndex == 5)
+        if (levelInfo.LevelIndex == LevelRecord.MaxLevelIndex)
         {
             levelRecord.NormalModeCompleted();
         }

@@ -136,7 +136,7 @@ public class MyLight : MonoBehaviour
 
             // Index 5 is treated as the last one. Once it has a record, its own sprite and the
             // light effect are shown.
-            if (maxUnlockLevelIndex == 5 && levelRecord.GetLevelIndexRecord(maxUnlockLevelIndex).HasRecord)
+            if (maxUnlockLevelIndex == LevelRecord.MaxLevelIndex && levelRecord.GetLevelIndexRecord(maxUnlockLevelIndex).HasRecord)
             {
                 appearanceRenderer.sprite = GameSystem.Instance.LevelSystem.GetTargetLevelIndexSprite(new LevelInfo(LevelId, maxUnlockLevelIndex));
 

@@ -112,7 +112,7 @@ public class SelectLevelWindow : MonoBehaviour
         closeBtn.onClick.AddListener(Close);
 
         // 生成等级按键
-        levelIndexBtns = new LevelIndexBtn[5];
+        levelIndexBtns = new LevelIndexBtn[LevelRecord.MaxLevelIndex];
         // Five buttons with Ids 1 to 5. Id n lives at levelIndexBtns[n - 1], which
         // ChangeBtnSignPos relies on.
         for (int i = 0; i < levelIndexBtns.Length; i++)
