@@ -105,7 +105,6 @@ namespace UnityEngine
         public static Color black => new Color(0f, 0f, 0f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
         public static Color yellow => new Color(1f, 0.92f, 0.016f);
-        public static Color red => new Color(1f, 0f, 0f);
 
         public static Color Lerp(Color a, Color b, float t) =>
             new Color(Mathf.Lerp(a.r, b.r, t), Mathf.Lerp(a.g, b.g, t), Mathf.Lerp(a.b, b.b, t), Mathf.Lerp(a.a, b.a, t));
@@ -136,7 +135,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
     }
 
     public static class Screen
@@ -220,37 +218,24 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min;
-        public readonly float max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class TextAreaAttribute : PropertyAttribute
     {
-        public readonly int minLines;
-        public readonly int maxLines;
-
         public TextAreaAttribute(int minLines, int maxLines)
         {
-            this.minLines = minLines;
-            this.maxLines = maxLines;
         }
     }
 

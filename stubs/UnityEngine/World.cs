@@ -172,7 +172,6 @@ namespace UnityEngine
             frame++;
             time += deltaTime;
             Time.deltaTime = deltaTime;
-            Time.time = (float)time;
             var behaviours = Behaviours();
             foreach (var mb in behaviours.Where(mb => !mb.started))
             {
