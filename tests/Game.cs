@@ -57,6 +57,16 @@ public sealed class Game : IDisposable
         Do("click startBtn");
     }
 
+    /// <summary>Starts index 1 of light 1 as a challenge, given the 5 coins it costs: one more tap on the played index for Time, two for Num.</summary>
+    public static Game StartChallenge(int indexClicks)
+    {
+        var game = new Game();
+        game.Record.AddCoin(5);
+        game.Record.GetLevelRecord(1).GetLevelIndexRecord(1).SetMinTime(12);
+        game.StartFirstLevel(indexClicks);
+        return game;
+    }
+
     /// <summary>Unlocks light 1 and opens its level window at index 1.</summary>
     public void OpenFirstLight() => Do("tap light 1", "click btn", "tap light 1");
 

@@ -164,10 +164,7 @@ public class JobTests
     [Fact]
     public void WinningATimeChallengePaysAndMarksIt()
     {
-        using var game = new Game();
-        game.Record.AddCoin(5);
-        game.Record.GetLevelRecord(1).GetLevelIndexRecord(1).SetMinTime(12);
-        game.StartFirstLevel();
+        using var game = Game.StartChallenge(1);
         Assert.Equal(0, game.Record.Coin);
 
         game.Solve();

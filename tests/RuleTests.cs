@@ -7,20 +7,10 @@ public class RuleTests
 {
     private static TimeAndNumRecord Counter => Object.FindObjectOfType<TimeAndNumRecord>();
 
-    /// <summary>Starts index 1 of light 1 as a challenge: one more tap on the played index for Time, two for Num.</summary>
-    private static Game StartChallenge(int indexClicks)
-    {
-        var game = new Game();
-        game.Record.AddCoin(5);
-        game.Record.GetLevelRecord(1).GetLevelIndexRecord(1).SetMinTime(12);
-        game.StartFirstLevel(indexClicks);
-        return game;
-    }
-
     [Fact]
     public void TimeChallengeFailsWhenItsSecondsRunOut()
     {
-        using var game = StartChallenge(1);
+        using var game = Game.StartChallenge(1);
         Assert.DoesNotContain("ChallengeFailWindow", game.Do("wait 29.5", "show"));
 
         var screen = game.Do("wait 1", "show");
@@ -38,7 +28,7 @@ public class RuleTests
     [Fact]
     public void NumChallengeFailsWhenItsClicksAreUsed()
     {
-        using var game = StartChallenge(2);
+        using var game = Game.StartChallenge(2);
         for (int i = 0; i < 14; i++)
         {
             game.Do("tap grid " + i % 2);
@@ -52,7 +42,7 @@ public class RuleTests
     [Fact]
     public void AStoppedGameCountsNothingMore()
     {
-        using var game = StartChallenge(1);
+        using var game = Game.StartChallenge(1);
         game.Do("tap grid 3", "click btn", "wait 40");
 
         Assert.DoesNotContain("ChallengeFailWindow", game.Screen());
